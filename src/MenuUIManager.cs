@@ -1447,7 +1447,7 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
     /// </summary>
     IEnumerator moveSpyglassCinematic(GameObject level, int spyglasses)
     {
-        Vector3 spyglassHUDPosition = coinHUDPosition.position;
+        Vector3 spyglassHUDPosition = spyglassesHUDPosition.position;
         // Same spacing rule as the coins. Example: 1 s / 5 spyglasses = 0.2 s between spawns.
         float waitForNewSpyglass = spyglassesTimeSeconds / spyglasses;
 
@@ -1459,7 +1459,7 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
         while (addingSpyglassesInProgress)
         {
             GameObject spyglassInstance = ObjectPool.Pools["spyglassesForDelivery"].GetGameObject(level.transform.position);
-            StartCoroutine(moveTrophyToHUD(spyglassInstance.transform, spyglassesHUDPosition.position, spyglassesFlyingSpeed));
+            StartCoroutine(moveTrophyToHUD(spyglassInstance.transform, spyglassHUDPosition, spyglassesFlyingSpeed));
 
             yield return new WaitForSeconds(waitForNewSpyglass);
         }

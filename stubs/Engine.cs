@@ -107,6 +107,9 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        /// <summary>Every object of the scene, active or not, for the host to look up.</summary>
+        public static IEnumerable<GameObject> Objects { get { return objects.ToArray(); } }
+
         public static void Run(int frames, float deltaTime = 1f / 60f)
         {
             for (int i = 0; i < frames; i++)
