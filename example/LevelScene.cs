@@ -30,14 +30,14 @@ public static class LevelScene
             {
                 if (x == -4f && y == -2 || x == -2f && y == -2)
                     continue;
-                GameObject tile = MakeTile("Tile " + x + " " + y, board, x, y, 0);
+                GameObject tile = MakeTile("Tile_" + x + "_" + y, board, x, y, 0);
                 if (x == -4f && y == 0)
                     spawn = tile;
             }
-        MakeTile("Tile -4 2", board, -4f, 2, 0);
-        MakeTile("High -2 2", board, -2f, 2, 2);
-        MakeTile("High 0 2", board, 0f, 2, 2);
-        MakeTile("High 2 2", board, 2f, 2, 2);
+        MakeTile("Tile_-4_2", board, -4f, 2, 0);
+        MakeTile("High_-2_2", board, -2f, 2, 2);
+        MakeTile("High_0_2", board, 0f, 2, 2);
+        MakeTile("High_2_2", board, 2f, 2, 2);
         MakeTile("Step", board, 4f, 2, 1);
         levelManager.LastSpawnPointGO = spawn;
 
@@ -57,7 +57,7 @@ public static class LevelScene
         // The passage east is closed by the barrier; the islet beyond holds the old man.
         MakeTile("Passage", board, 6f, 0, 0);
         foreach (int y in new[] { -1, 0, 1 })
-            MakeTile("Islet 8 " + y, board, 8f, y, 0);
+            MakeTile("Islet_8_" + y, board, 8f, y, 0);
 
         Barrier barrier = MakeBarrier(6f, 0f);
         Barrel barrel = MakeBarrel(2f, -1f, board);
@@ -80,7 +80,7 @@ public static class LevelScene
         GameObject coin = Make("Coin");
         coin.Add<Coin>();
         coin.Add<SpriteRenderer>().sprite = Art("coin");
-        Make("ActivationRange", coin.transform, 0f, 0f, ObjectsLayer).Circle(0.4f);
+        Make("CoinRange", coin.transform, 0f, 0f, ObjectsLayer).Circle(0.4f);
         Pool("coins", coin, 10);
     }
 
@@ -95,7 +95,7 @@ public static class LevelScene
     static T MakeHint<T>(string name, float x, float y, out GameObject range) where T : InGameObject
     {
         GameObject go = Make(name, null, x, y);
-        range = Make("ActivationRange", go.transform, 0f, 0f, ObjectsLayer);
+        range = Make(name + "Range", go.transform, 0f, 0f, ObjectsLayer);
         range.Box(2f, 1f, 0f, 0.5f);
         return go.Add<T>();
     }
@@ -104,14 +104,14 @@ public static class LevelScene
     static void Interactuable(InteractuableObject target, float range)
     {
         Transform t = target.transform;
-        target.ActivationRange = Make("ActivationRange", t, 0f, 0.5f, ObjectsLayer);
+        target.ActivationRange = Make(target.name + "Range", t, 0f, 0.5f, ObjectsLayer);
         target.ActivationRange.Circle(range);
-        target.pressablePart = Make("PressablePart", t, 0f, 0.8f, InteractuableLayer);
+        target.pressablePart = Make(target.name + "Pressable", t, 0f, 0.8f, InteractuableLayer);
         target.pressablePart.Circle(0.7f);
         target.pressablePart.SetActive(false);
-        target.pivote = Make("Pivote", t, 0f, 0.5f);
+        target.pivote = Make(target.name + "Pivote", t, 0f, 0.5f);
         target.pivote.Add<SpriteRenderer>().sprite = Art(target.name);
-        target.highlightHalo = Make("Halo", target.pivote.transform);
+        target.highlightHalo = Make(target.name + "Halo", target.pivote.transform);
         target.highlightHalo.Add<SpriteRenderer>();
         target.highlightHalo.SetActive(false);
         target.bubbleImageType = BubbleImageType.Press;
@@ -160,7 +160,7 @@ public static class LevelScene
         GameObject top = Make("PlatformTile", go.transform, 0f, 0f, TilesLayer);
         platform.pivote = top.Add<Tile>();
         top.Box(2f, 1f, 0f, 0.5f);
-        Make("ActivationRange", go.transform, 0f, 0f, ObjectsLayer).Box(2f, 1f, 0f, 0.5f);
+        Make("PlatformRange", go.transform, 0f, 0f, ObjectsLayer).Box(2f, 1f, 0f, 0.5f);
     }
 
     static void MakeSpikedBall(Vector2 from, Vector2 to)
@@ -175,7 +175,7 @@ public static class LevelScene
         ball.floorMargin = 2;
         ball.hitParticles = Make("HitParticles", go.transform);
         ball.hitParticles.SetActive(false);
-        Make("ActivationRange", go.transform, 0f, 0f, ObjectsLayer).Circle(0.6f);
+        Make("SpikedBallRange", go.transform, 0f, 0f, ObjectsLayer).Circle(0.6f);
     }
 
     static void MakeBoat(float x, float y)

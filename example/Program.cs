@@ -183,6 +183,12 @@ public static class Program
         PlayerMovement player = go.GetComponent<PlayerMovement>();
         if (player != null)
             s += " floor=" + player.floor + " playerState=" + LevelManager.Instance.playerState + " health=" + go.GetComponent<PlayerCombat>().health;
+        LevelManager level = go.GetComponent<LevelManager>();
+        if (level != null)
+            s += " playerState=" + level.playerState + " gameStarted=" + level.gameStarted + " coinsGathered=" + level.coinsGathered;
+        InputManager input = InputManager.Instance;
+        if (input != null && input.gameObject == go)
+            s += " input=" + input.getInputState() + " direction=" + input.DireccionPad + " running=" + input.Running + " angle=" + input.Angle.ToString("F1", Invariant);
         return s;
     }
 }

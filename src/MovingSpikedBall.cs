@@ -182,8 +182,8 @@ public class MovingSpikedBall : InGameObject
 
     public override void OnPlayerEnter()
     {
-        // A player standing on land is not hurt, only one in another state such as jumping.
-        if (LevelManager.Instance.playerState == LevelManager.PlayerState.ON_LAND)
+        // A player standing on land is not hurt, only one off the ground, such as jumping.
+        if (PlayerMovement.Instance.transform.position == PlayerMovement.Instance.groundedPosition)
             return;
         base.OnPlayerEnter();
         StartCoroutine(playerHit());

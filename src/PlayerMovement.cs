@@ -857,12 +857,12 @@ public class PlayerMovement : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Turns _lastDirection half round (direction plus 4, wrapping past 8) and slides that way for
-	/// the given time, still falling under gravity.
+	/// Turns _lastTargetDirection half round (direction plus 4, wrapping past 8) and slides that way
+	/// for the given time, still falling under gravity.
 	/// </summary>
 	IEnumerator moveBack(float backwardSpeed, float time)
 	{
-		int backwardDirection = _lastDirection + 4;
+		int backwardDirection = _lastTargetDirection + 4;
 		if (backwardDirection > 8)
 			backwardDirection -= 8;
 
@@ -936,6 +936,7 @@ public class PlayerMovement : MonoBehaviour {
 
 	public void addMovingPlatform(MovingPlatform platformToAdd)
 	{
+		onMovingPlatform = true;
 		if (!movingPlatformsList.Contains(platformToAdd))
 		{
 			movingPlatformsList.Add(platformToAdd);
@@ -948,6 +949,7 @@ public class PlayerMovement : MonoBehaviour {
 		{
 			movingPlatformsList.Remove(platformToRemove);
 		}
+		onMovingPlatform = movingPlatformsList.Count > 0;
 	}
 
 	/// <summary>
