@@ -15,7 +15,7 @@ public static class LevelScene
         Screen.width = 2000;
         Screen.height = 1000;
         Screen.dpi = 254f;
-        Make("Main Camera", null, 0f, 0f).Add<Camera>().transform.localPosition = new Vector3(0f, 0f, -10f);
+        Make("MainCamera", null, 0f, 0f).Add<Camera>().transform.localPosition = new Vector3(0f, 0f, -10f);
         Sound(Sounds);
 
         GameManager gameManager = Make("GameManager").Add<GameManager>();
@@ -144,7 +144,7 @@ public static class LevelScene
         GameObject go = Make("Barrier", null, x, y);
         Barrier barrier = go.Add<Barrier>();
         barrier.barrierAnimator = go.Animated(Clip("Open", 1f));
-        Interactuable(barrier, 2f);
+        Interactuable(barrier, 2.5f);
         barrier.NonPassable = Make("BarrierBlock", go.transform, 0f, 0f, NonPassableLayer);
         barrier.NonPassable.Add<NonPassable>();
         barrier.NonPassable.Box(2f, 1f, 0f, 0.5f);

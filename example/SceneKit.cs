@@ -97,7 +97,7 @@ public static class SceneKit
     /// <summary>A pool of inactive copies of the given template.</summary>
     public static ObjectPool Pool(string poolName, GameObject prefab, int size)
     {
-        GameObject go = Make("Pool " + poolName);
+        GameObject go = Make("Pool_" + poolName);
         ObjectPool pool = go.Add<ObjectPool>();
         pool.poolName = poolName;
         pool.prefab = prefab;
