@@ -17,6 +17,15 @@ public class TranslatedText : MonoBehaviour
         refresh();
     }
 
+    // A text hidden while the language changed shows the new one when it is shown again.
+    void OnEnable()
+    {
+        if (TranslationManager.Instance)
+        {
+            refresh();
+        }
+    }
+
     public void refresh()
     {
         UnityEngine.UI.Text label = GetComponent<UnityEngine.UI.Text>();
