@@ -160,7 +160,8 @@ public static class LevelScene
         GameObject top = Make("PlatformTile", go.transform, 0f, 0f, TilesLayer);
         platform.pivote = top.Add<Tile>();
         top.Box(2f, 1f, 0f, 0.5f);
-        Make("PlatformRange", go.transform, 0f, 0f, ObjectsLayer).Box(2f, 1f, 0f, 0.5f);
+        // A little wider than its tile, so a player stepping on is already on board.
+        Make("PlatformRange", go.transform, 0f, 0f, ObjectsLayer).Box(2.8f, 1.8f, 0f, 0.5f);
     }
 
     static void MakeSpikedBall(Vector2 from, Vector2 to)

@@ -416,6 +416,25 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
+    public void ThePlatformIsNoGroundToComeBackTo()
+    {
+        Transform platform = Find("Platform").transform;
+        EnableJump();
+        Place(4.2f, -1.5f);
+        RunUntil(() => platform.position.x > 7.9f);
+        RunUntil(() => platform.position.x < 6.05f);
+        Steer(1.8f, 0f, 16);
+        Engine.Run(100);
+        Assert.True(Player.groundedPosition.x > 6.5f);
+        Steer(0f, -0.5f, 1);
+        Tap(JumpButton);
+        RunUntil(() => Level.playerState != LevelManager.PlayerState.ON_LAND);
+        Engine.Run(70);
+        Assert.Equal(LevelManager.PlayerState.ON_LAND, Level.playerState);
+        Assert.InRange(Player.groundedPosition.x, 4f, 5f);
+    }
+
+    [Fact]
     public void ThePlatformLoopsBackToItsFirstWaypoint()
     {
         Load(true, 0);
