@@ -1128,12 +1128,15 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
         DataManager.timesPlayedMathZoneSinceLastReviewShown++;
         if (checkSelfShowingReview())
         {
-            // The review buttons clear this flag. Until then the cinematic stays parked here.
+            // The review buttons clear this flag. Until then the cinematic stays parked here, with
+            // the menu's input free so that keys and gamepad can answer the prompt too.
             reviewScreenIsOpen = true;
+            toogleBlockMenuInput(false);
             while (reviewScreenIsOpen)
             {
                 yield return null;
             }
+            toogleBlockMenuInput(true);
         }
 
 

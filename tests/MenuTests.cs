@@ -235,7 +235,7 @@ public class MenuTests : IDisposable
         Assert.True(Active("ReviewScreen"));
         // The cinematic waits on the prompt before the spyglasses fly.
         Assert.Equal(0, DataManager.Spyglass);
-        Click("ReviewClose");
+        Escape();
         Assert.Equal("FadeOut", State("ReviewScreen"));
         Frames(150);
         Assert.False(Active("ReviewScreen"));
