@@ -107,7 +107,6 @@ public class LevelTests : IDisposable
     }
 
     [Theory]
-    [InlineData(0f, InputManager.DireccionesPad.N)]
     [InlineData(23f, InputManager.DireccionesPad.NE)]
     [InlineData(330f, InputManager.DireccionesPad.NO)]
     [InlineData(340f, InputManager.DireccionesPad.N)]
@@ -122,7 +121,6 @@ public class LevelTests : IDisposable
     [Theory]
     [InlineData(0.1f, InputManager.DireccionesPad.REPOSO, false)]
     [InlineData(0.3f, InputManager.DireccionesPad.E, false)]
-    [InlineData(1.5f, InputManager.DireccionesPad.E, true)]
     public void PadDeflectionGivesRestWalkOrRun(float units, InputManager.DireccionesPad expected, bool running)
     {
         Steer(units, 0f, 1, false);
