@@ -32,9 +32,13 @@ public static class Program
             if (words.Length == 0 || words[0].StartsWith("#"))
                 continue;
             try { Execute(words); }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is MissingMemberException)
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is MissingMemberException || e is InvalidCastException)
             {
                 Console.WriteLine("? " + line + ": " + e.Message);
+            }
+            catch (TargetInvocationException e)
+            {
+                Console.WriteLine("? " + line + ": " + e.InnerException);
             }
         }
         return 0;
