@@ -60,9 +60,13 @@ public static class LevelScene
             MakeTile("Islet_8_" + y, board, 8f, y, 0);
 
         Barrier barrier = MakeBarrier(6f, 0f);
-        Barrel barrel = MakeBarrel(2f, -1f, board);
+        Barrel barrel = MakeBreakable<Barrel>("Barrel", "DestroyBarrel", 2f, -1f);
+        barrel.numberOfCoins = 3;
+        barrel.passableZoneTile = MakeTile("BarrelBlock", board, 2f, -1, 2).GetComponent<Tile>();
         barrel.objectToActivate = barrier;
-        InitialHelpBreak helpBox = MakeHelpBox(0f, 1f, board);
+        InitialHelpBreak helpBox = MakeBreakable<InitialHelpBreak>("HelpBox", "DestroyBox", 0f, 1f);
+        helpBox.numberOfCoins = 2;
+        helpBox.passableZoneTile = MakeTile("HelpBoxBlock", board, 0f, 1, 3).GetComponent<Tile>();
         helpBox.objectToActivate = barrier;
 
         MakePlatform(new Vector2(6f, -2f), new Vector2(8f, -2f));
@@ -117,26 +121,14 @@ public static class LevelScene
         target.bubbleImageType = BubbleImageType.Press;
     }
 
-    static Barrel MakeBarrel(float x, float y, Transform board)
+    /// <summary>A breakable object whose break clip plays the sound and drops the coins.</summary>
+    static T MakeBreakable<T>(string name, string clip, float x, float y) where T : InteractuableObject
     {
-        GameObject go = Make("Barrel", null, x, y);
-        go.Animated(Clip("DestroyBarrel", 1f, (0.2f, "animSoundBreak"), (0.5f, "animSpawnContent")));
-        Barrel barrel = go.Add<Barrel>();
-        Interactuable(barrel, 1.8f);
-        barrel.numberOfCoins = 3;
-        barrel.passableZoneTile = MakeTile("BarrelBlock", board, x, (int)y, 2).GetComponent<Tile>();
-        return barrel;
-    }
-
-    static InitialHelpBreak MakeHelpBox(float x, float y, Transform board)
-    {
-        GameObject go = Make("HelpBox", null, x, y);
-        go.Animated(Clip("DestroyBox", 1f, (0.2f, "animSoundBreak"), (0.5f, "animSpawnContent")));
-        InitialHelpBreak box = go.Add<InitialHelpBreak>();
-        Interactuable(box, 1.8f);
-        box.numberOfCoins = 2;
-        box.passableZoneTile = MakeTile("HelpBoxBlock", board, x, (int)y, 3).GetComponent<Tile>();
-        return box;
+        GameObject go = Make(name, null, x, y);
+        go.Animated(Clip(clip, 1f, (0.2f, "animSoundBreak"), (0.5f, "animSpawnContent")));
+        T breakable = go.Add<T>();
+        Interactuable(breakable, 1.8f);
+        return breakable;
     }
 
     static Barrier MakeBarrier(float x, float y)
