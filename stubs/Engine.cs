@@ -110,10 +110,10 @@ namespace UnityEngine
         /// <summary>Every object of the scene, active or not, for the host to look up.</summary>
         public static IEnumerable<GameObject> Objects { get { return objects.ToArray(); } }
 
-        public static void Run(int frames, float deltaTime = 1f / 60f)
+        public static void Run(int frames)
         {
             for (int i = 0; i < frames; i++)
-                Step(deltaTime);
+                Step();
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }

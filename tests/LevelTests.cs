@@ -79,6 +79,13 @@ public class LevelTests : IDisposable
             Engine.Step();
     }
 
+    /// <summary>A short push on the pad to face that way, then a press on the jump button.</summary>
+    static void JumpToward(float dx, float dy)
+    {
+        Steer(dx, dy, 1);
+        Tap(JumpButton);
+    }
+
     static bool Airborne { get { return Player.transform.position != Player.groundedPosition; } }
 
     [Fact]
@@ -253,15 +260,13 @@ public class LevelTests : IDisposable
     {
         EnableJump();
         Place(-4.5f, 2.5f);
-        Steer(0.5f, 0f, 1);
-        Tap(JumpButton);
+        JumpToward(0.5f, 0f);
         Engine.Run(80);
         Assert.False(Airborne);
         Assert.Equal(2, Player.floor);
 
         Place(4.8f, 3f, 1);
-        Steer(0f, -0.5f, 1);
-        Tap(JumpButton);
+        JumpToward(0f, -0.5f);
         Engine.Run(80);
         Assert.False(Airborne);
         Assert.Equal(0, Player.floor);
@@ -272,8 +277,7 @@ public class LevelTests : IDisposable
     {
         EnableJump();
         Place(0.5f, -1.5f);
-        Steer(0f, -0.5f, 1);
-        Tap(JumpButton);
+        JumpToward(0f, -0.5f);
         RunUntil(() => Level.playerState != LevelManager.PlayerState.ON_LAND);
         Assert.Equal(LevelManager.PlayerState.DYING, Level.playerState);
         Engine.Run(70);
@@ -288,8 +292,7 @@ public class LevelTests : IDisposable
     {
         EnableJump();
         Place(-4f, -0.5f);
-        Steer(0f, -0.5f, 1);
-        Tap(JumpButton);
+        JumpToward(0f, -0.5f);
         RunUntil(() => Level.playerState != LevelManager.PlayerState.ON_LAND);
         Assert.Equal(LevelManager.PlayerState.EMBARKING, Level.playerState);
         Engine.Run(60);
@@ -302,8 +305,7 @@ public class LevelTests : IDisposable
     {
         EnableJump();
         Place(-4f, 0.5f);
-        Steer(0.5f, 0f, 1);
-        Tap(JumpButton);
+        JumpToward(0.5f, 0f);
         Engine.Run(10);
         Transform shadow = Find("Shadow").transform;
         Assert.Equal(Player.groundedPosition.y - Player.floor * 0.5f, shadow.position.y, 3);
@@ -424,8 +426,7 @@ public class LevelTests : IDisposable
         Steer(1.8f, 0f, 16);
         Engine.Run(100);
         Assert.True(Player.groundedPosition.x > 6.5f);
-        Steer(0f, -0.5f, 1);
-        Tap(JumpButton);
+        JumpToward(0f, -0.5f);
         RunUntil(() => Level.playerState != LevelManager.PlayerState.ON_LAND);
         Engine.Run(70);
         Assert.Equal(LevelManager.PlayerState.ON_LAND, Level.playerState);
@@ -451,8 +452,7 @@ public class LevelTests : IDisposable
     {
         EnableJump();
         Place(1.2f, 1.5f);
-        Steer(0.5f, 0f, 1);
-        Tap(JumpButton);
+        JumpToward(0.5f, 0f);
         Engine.Run(6);
     }
 
