@@ -1724,12 +1724,13 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
     private bool[] lastPushed = new bool[4];
     private bool[] newPushed = new bool[4];
     /// <summary>
-    /// Keyboard and gamepad navigation. It does nothing while input is blocked. Escape or Action
-    /// goes back one level, Jump presses the focused button, and the stick moves the selection.
+    /// Keyboard and gamepad navigation. It does nothing while input is blocked, but in the menu
+    /// tutorial, whose blocker stops touches only. Escape or Action goes back one level, Jump
+    /// presses the focused button, and the stick moves the selection.
     /// </summary>
     private void Update()
     {
-        if (!isMenuInputBlocked())
+        if (!isMenuInputBlocked() || menuZone == MenuZones.tutorialmath)
         {
 
             arrowPushed = false;
@@ -1776,6 +1777,10 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
                 else if (menuZone == MenuZones.credits)
                 {
                     ButtonCloseCredits();
+                }
+                else if (menuZone == MenuZones.tutorialmath)
+                {
+                    // The tutorial can't be backed out of.
                 }
                 else if (menuZone != MenuZones.main)
                 {
@@ -1876,6 +1881,10 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
                 else if (menuZone == MenuZones.review)
                 {
                     reviewButtons[selectedReview].onClick.Invoke();
+                }
+                else if (menuZone == MenuZones.tutorialmath && mathTutorialButtonSelected)
+                {
+                    tutorialMathButton.onClick.Invoke();
                 }
 
 

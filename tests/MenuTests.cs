@@ -405,6 +405,20 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
+    public void M12_KeysDriveTheMenuTutorial()
+    {
+        Returning();
+        PuzzleDone("MathGameSums", 5, 200);
+        Jump();
+        Right();
+        Escape();
+        Assert.True(Active("Tutorial"));
+        Down();
+        Jump();
+        Assert.Equal(new[] { "MathGameTutorial" }, SceneManager.loaded);
+    }
+
+    [Fact]
     public void M13_CurrencyHudAndGiveMoney()
     {
         DataManager.Coins = 30;
