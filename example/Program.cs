@@ -168,10 +168,12 @@ public static class Program
         return System.Convert.ChangeType(s, type, Invariant);
     }
 
-    /// <summary>Whether it is active, where it is, and what it shows.</summary>
+    /// <summary>Whether it is active, where it is, its scale and its rotation about z in degrees, and what it shows.</summary>
     public static string Show(GameObject go)
     {
-        string s = go.name + " active=" + go.activeInHierarchy + " position=" + go.transform.position;
+        Quaternion q = go.transform.rotation;
+        string s = go.name + " active=" + go.activeInHierarchy + " position=" + go.transform.position + " scale=" + go.transform.localScale
+            + " rotation=" + (2 * Mathf.Atan2(q.z, q.w) * Mathf.Rad2Deg).ToString("F1", Invariant);
         Text text = go.GetComponent<Text>();
         if (text != null)
             s += " text=\"" + text.text + "\"";
