@@ -74,8 +74,9 @@ namespace UnityEngine
                     Wake(mb);
         }
 
-        public static void Step(float deltaTime = 1f / 60f)
+        public static void Step()
         {
+            const float deltaTime = 1f / 60f;
             frame++;
             clock += deltaTime;
             Time.deltaTime = deltaTime;

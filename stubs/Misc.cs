@@ -49,15 +49,9 @@ namespace UnityEngine
         public readonly List<string> played = new List<string>();
         public AudioClip clip;
         public float time;
-        public bool isPlaying { get; private set; }
+        public void Play() { played.Add(clip?.name); }
 
-        public void Play()
-        {
-            isPlaying = true;
-            played.Add(clip?.name);
-        }
-
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip oneShot) { played.Add(oneShot?.name); }
     }

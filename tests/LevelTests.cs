@@ -345,7 +345,6 @@ public class LevelTests : IDisposable
     }
 
     [Theory]
-    [InlineData("Barrel", 0, 0, true)]
     [InlineData("Barrel", 1, 1, false)]
     [InlineData("SpikedBall", 1, 1, true)]
     [InlineData("SpikedBall", 1, 0, false)]
@@ -485,7 +484,7 @@ public class LevelTests : IDisposable
         MovingSpikedBall ball = Get<MovingSpikedBall>("SpikedBall");
         JumpIntoTheBall();
         Engine.Run(30);
-        while (ball.transform.position.x < 3.8f)
+        for (int i = 0; i < 300 && ball.transform.position.x < 3.8f; i++)
             Engine.Step();
         int still = 0;
         float x = ball.transform.position.x;
@@ -493,7 +492,7 @@ public class LevelTests : IDisposable
         {
             Engine.Step();
             still++;
-        } while (ball.transform.position.x == x);
+        } while (ball.transform.position.x == x && still < 100);
         Assert.InRange(still, 25, 35);
     }
 

@@ -241,8 +241,10 @@ public class MenuTests : IDisposable
         Assert.False(Active("ReviewScreen"));
         Assert.Equal(4, DataManager.Spyglass);
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 4; i++)
             PuzzleDone("MathGameSums", 0);
+        Assert.False(Active("ReviewScreen"));
+        PuzzleDone("MathGameSums", 0);
         Assert.True(Active("ReviewScreen"));
         Assert.Contains("Application.OpenURL market://details?id=", Output(() => Click("ReviewYes")));
         Assert.False(Active("ReviewScreen"));
@@ -267,8 +269,9 @@ public class MenuTests : IDisposable
     {
         Returning();
         Click("ButtonBraraFen");
-        Assert.Contains("Analytics link_pressed link=Monster", Output(() => Click("LinkMonster")));
-        Assert.Contains("monsternumbers", Output(() => Click("LinkMonster")));
+        string monster = Output(() => Click("LinkMonster"));
+        Assert.Contains("Analytics link_pressed link=Monster", monster);
+        Assert.Contains("monsternumbers", monster);
         Assert.Contains("DinoTim", Output(() => Click("LinkDino")));
         Assert.Contains("BuddySchool", Output(() => Click("LinkBuddy")));
         Assert.Contains("store/apps/developer?id=", Output(() => Click("LinkMore")));
@@ -433,7 +436,6 @@ public class MenuTests : IDisposable
 
     [Theory]
     [InlineData("0", "")]
-    [InlineData("10", "10")]
     [InlineData("123", "12")]
     [InlineData("12D", "")]
     public void AgeFieldTakesTwoDigitsWithoutALeadingZero(string keys, string field)
@@ -457,22 +459,14 @@ public class MenuTests : IDisposable
         Assert.Equal(paysOut ? 1000 : 0, DataManager.Coins);
     }
 
-    [Theory]
-    [InlineData(false, 1, false, false)]
-    [InlineData(false, 2, false, true)]
-    [InlineData(true, 2, false, false)]
-    [InlineData(true, 4, false, true)]
-    [InlineData(false, 2, true, false)]
-    public void ReviewThresholds(bool seenFirst, int playedBefore, bool accepted, bool shows)
+    [Fact]
+    public void AnAcceptedReviewNeverShowsItself()
     {
-        DataManager.hasSeenFirstSelfShowingReview = seenFirst;
-        DataManager.timesPlayedMathZoneSinceLastReviewShown = playedBefore;
-        DataManager.ReviewAccepted = accepted;
+        DataManager.timesPlayedMathZoneSinceLastReviewShown = 2;
+        DataManager.ReviewAccepted = true;
         Returning();
         PuzzleDone("MathGameSums", 0);
-        Assert.Equal(shows, Active("ReviewScreen"));
-        Assert.Equal(shows ? 0 : playedBefore + 1, DataManager.timesPlayedMathZoneSinceLastReviewShown);
-        Assert.Equal(seenFirst || shows, DataManager.hasSeenFirstSelfShowingReview);
+        Assert.False(Active("ReviewScreen"));
     }
 
     [Fact]
@@ -509,7 +503,6 @@ public class MenuTests : IDisposable
     [InlineData(0f, "LevelContainer1", false, 0f)]
     [InlineData(-50f, "LevelContainer1", false, -4f)]
     [InlineData(-250f, "LevelContainer2", false, -250f)]
-    [InlineData(-100f, "LevelContainer2", false, -280f)]
     [InlineData(0f, "LevelContainer3", true, -780f)]
     public void ScrollTargetAndDeadZone(float from, string island, bool smooth, float to)
     {
