@@ -46,7 +46,8 @@ public class InitialHelp : MonoBehaviour {
 
     void OnDestroy()
     {
-        s_initialHelp = null;
+        if (s_initialHelp == this)
+            s_initialHelp = null;
     }
 
 

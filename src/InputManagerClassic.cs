@@ -17,15 +17,15 @@ public class  InputManagerClassic : InputManager {
     void Update (){
 		Vector3 nPos, xPos;
         // While paused or in a cinematic the stick is released and hidden every frame, so a finger
-        // held through the pause does not keep steering afterward.
+        // held through the pause does not keep steering afterward; input switched off stays off.
         if( LevelManager.Instance.playerState == LevelManager.PlayerState.PAUSE || LevelManager.Instance.playerState == LevelManager.PlayerState.CINEMATIC ) {
             _dedoActual = -1;
-            SoltarPad();
+            if( _estado != EstadosInput.INACTIVO ) SoltarPad();
             pad.gameObject.SetActive( false );
             ActualizaDireccionPad();
         }
         else {
-            if( !pad.gameObject.activeSelf ) {
+            if( !pad.gameObject.activeSelf && _estado != EstadosInput.INACTIVO ) {
                 pad.gameObject.SetActive( true );
             }
             // input
@@ -116,9 +116,6 @@ public class  InputManagerClassic : InputManager {
 				}
 				else if( colliderInteractuable && LevelManager.Instance.playerState != LevelManager.PlayerState.PAUSE && LevelManager.Instance.playerState != LevelManager.PlayerState.TAKING_DAMAGE && LevelManager.Instance.playerState != LevelManager.PlayerState.DYING) {
                     colliderInteractuable.transform.parent.GetComponent<InteractuableObject>().Activate();
-					if (colliderInteractuable && LevelManager.Instance.playerState != LevelManager.PlayerState.PAUSE) {
-						colliderInteractuable.transform.parent.GetComponent<InteractuableObject>().Activate();
-					}
 				}
 			}
 		}

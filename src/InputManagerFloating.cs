@@ -34,7 +34,7 @@ public class  InputManagerFloating : InputManager {
         int dedoViejo = -1;
         if( LevelManager.Instance.playerState == LevelManager.PlayerState.PAUSE || LevelManager.Instance.playerState == LevelManager.PlayerState.CINEMATIC ) {
             _dedoActual = -1;
-            SoltarPad();
+            if( _estado != EstadosInput.INACTIVO ) SoltarPad();
             ActualizaDireccionPad();
         }
         else if( _estado == EstadosInput.SIGUIENDO_PAD ) {
@@ -158,9 +158,6 @@ public class  InputManagerFloating : InputManager {
                 }
                 else if( colliderInteractuable && LevelManager.Instance.playerState != LevelManager.PlayerState.PAUSE && LevelManager.Instance.playerState != LevelManager.PlayerState.TAKING_DAMAGE && LevelManager.Instance.playerState != LevelManager.PlayerState.DYING) {
                     colliderInteractuable.transform.parent.GetComponent<InteractuableObject>().Activate();
-                    if (colliderInteractuable && LevelManager.Instance.playerState != LevelManager.PlayerState.PAUSE) {
-                        colliderInteractuable.transform.parent.GetComponent<InteractuableObject>().Activate();
-                    }
                 }
             }
         }

@@ -1077,7 +1077,6 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
             {
                 yield return null;
             }
-        toogleBlockMenuInput(false);
         }
 
         
@@ -1290,9 +1289,7 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
             {
                 cinematicGemImage.GetComponent<RectTransform>().localRotation = Quaternion.identity;
             }
-            // This multiplies the current x scale by -1 rather than setting it negative, so it
-            // toggles relative to whatever state the object was left in.
-            cinematicGemImage.transform.localScale = new Vector3(cinematicGemImage.transform.localScale.x*-1,cinematicGemImage.transform.localScale.y,cinematicGemImage.transform.localScale.z);
+            cinematicGemImage.transform.localScale = new Vector3(-Mathf.Abs(cinematicGemImage.transform.localScale.x),cinematicGemImage.transform.localScale.y,cinematicGemImage.transform.localScale.z);
         }
         else if(levelContainer.level.sea == LevelSO.Sea.Sea5)
         {
@@ -1300,7 +1297,7 @@ moveScrollTo( levelContainerList[furthestLevelIndex].GetComponent<RectTransform>
             {
                 cinematicGemImage.transform.localScale = new Vector3(cinematicGemImage.transform.localScale.x*-1,cinematicGemImage.transform.localScale.y,cinematicGemImage.transform.localScale.z);
             }
-            cinematicGemImage.transform.Rotate(0,0,303f);
+            cinematicGemImage.transform.localRotation = Quaternion.Euler(0,0,303f);
         }
         else
         {

@@ -51,9 +51,8 @@ public class MovingPlatform : InGameObject
             levelManagerRef = LevelManager.Instance;
         }
 
-        // With fewer than two waypoints the target was never set, so the platform moves toward the
-        // zero vector.
-        if (patrolActive && positionToGo.Count > 0 &&
+        // With fewer than two waypoints the target was never set, so the platform stays put.
+        if (patrolActive && positionToGo.Count > 1 &&
             levelManagerRef.playerState != LevelManager.PlayerState.PAUSE &&
             levelManagerRef.playerState != LevelManager.PlayerState.CINEMATIC)
         {

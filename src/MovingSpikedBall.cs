@@ -27,6 +27,7 @@ public class MovingSpikedBall : InGameObject
     public bool patrolActive = true;
     private float currentWaitTime;
     private float currentWaitLag;
+    private bool previousPatrolState;
 
     private FaceDirection currentFacing = FaceDirection.Nan;
     private Vector3 facingDirection = Vector3.zero;
@@ -55,7 +56,7 @@ public class MovingSpikedBall : InGameObject
         }
 
         // Unlike the moving platform, this keeps moving during cinematics; only pause stops it.
-        if (patrolActive && positionToGo.Count > 0 &&
+        if (patrolActive && positionToGo.Count > 1 &&
           levelManagerRef.playerState != LevelManager.PlayerState.PAUSE)
         {
             currentWaitTime -= Time.deltaTime;
@@ -194,9 +195,10 @@ public class MovingSpikedBall : InGameObject
 
     private IEnumerator playerHit()
     {
-        // Restores the previous patrol flag so a hazard that was not patrolling stays stopped
-        // after the hit.
-        bool previousPatrolState = patrolActive;
+        // Restores the patrol flag from before the hit, and before the first of overlapping hits,
+        // so a hazard that was not patrolling stays stopped after the hit.
+        if (!hitParticles.activeSelf)
+            previousPatrolState = patrolActive;
         patrolActive = false;
         hitParticles.SetActive(true);
         // Adds the half second spent stopped to the lag so later waits are shortened to catch up

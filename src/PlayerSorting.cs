@@ -39,7 +39,7 @@ public class PlayerSorting : MonoBehaviour
 			// During boarding the player is drawn well above the boat seat.
 			objectiveSortingOrder = srBoat.sortingOrder + 1000;
 		}
-		else if (_levelManager.playerState != LevelManager.PlayerState.ON_LAND)
+		else if (_levelManager.playerState != LevelManager.PlayerState.ON_BOAT)
 		{
 			objectiveSortingOrder = Geometry.CalculateGroundSorting(_playerMovement.groundedPosition.y, _playerMovement.floor, -0.4f);
 			objectiveSortingOrder += Geometry.SortingOffset;
@@ -48,7 +48,7 @@ public class PlayerSorting : MonoBehaviour
 		{
 			if (srBoat == null)
 				srBoat = Boat.Instance.transform.Find("Pivote/JugadorPosicion").GetComponent<SpriteRenderer>();
-			// On land with a boat in the level, the order follows the boat seat renderer.
+			// On the boat, the order follows the boat seat renderer.
 			objectiveSortingOrder = srBoat.sortingOrder;
 		}
 

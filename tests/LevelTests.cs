@@ -59,6 +59,29 @@ public class LevelTests : IDisposable
         Engine.Step();
     }
 
+    /// <summary>A left mouse click, pressed on one frame and released on the next.</summary>
+    static void Click(Vector2 screen)
+    {
+        Input.FeedMouse(screen, true);
+        Engine.Step();
+        Input.FeedMouse(screen, false);
+        Engine.Step();
+    }
+
+    /// <summary>Input switched off, then a cinematic and back: it stays off, and so does its pad.</summary>
+    static void AssertInputStaysOffThroughACinematic()
+    {
+        Pad.DeactivateInput();
+        Engine.Step();
+        Assert.False(Find("Pad").activeSelf);
+        Level.playerState = LevelManager.PlayerState.CINEMATIC;
+        Engine.Step();
+        Level.playerState = LevelManager.PlayerState.ON_LAND;
+        Engine.Run(2);
+        Assert.Equal(InputManager.EstadosInput.INACTIVO, Pad.getInputState());
+        Assert.False(Find("Pad").activeSelf);
+    }
+
     static void Place(float x, float y, int floor = 0)
     {
         Player.Respawn(new Vector3(x, y), floor);
@@ -111,6 +134,8 @@ public class LevelTests : IDisposable
         Assert.Equal(InputManager.DireccionesPad.REPOSO, Pad.DireccionPad);
         Assert.False(Get<SpriteRenderer>("DirectionArrow").enabled);
         Assert.Equal(x, Player.groundedPosition.x);
+
+        AssertInputStaysOffThroughACinematic();
     }
 
     [Theory]
@@ -160,6 +185,14 @@ public class LevelTests : IDisposable
         Input.Feed(1, TouchPhase.Ended, JumpButton);
         Engine.Run(3);
         Assert.True(Airborne);
+
+        // A mouse release over the barrier is one activation of the two it waits for.
+        Place(4.2f, 0.5f);
+        Engine.Run(5);
+        Click(ScreenOf(6f, 0.8f));
+        Assert.True(Find("BarrierBlock").activeSelf);
+
+        AssertInputStaysOffThroughACinematic();
     }
 
     [Fact]
@@ -298,6 +331,7 @@ public class LevelTests : IDisposable
         Engine.Run(60);
         Assert.Equal(LevelManager.PlayerState.ON_BOAT, Level.playerState);
         Assert.Equal(Find("JugadorPosicion").transform.position, Player.transform.position);
+        Assert.Equal(Get<SpriteRenderer>("JugadorPosicion").sortingOrder, Get<SpriteRenderer>("PlayerSprite").sortingOrder);
     }
 
     [Fact]
@@ -320,6 +354,12 @@ public class LevelTests : IDisposable
         Assert.Equal(LevelManager.PlayerState.TAKING_DAMAGE, Level.playerState);
         Assert.NotEqual(before, body.sortingOrder);
         Assert.Equal(1, hat.sortingOrder - body.sortingOrder);
+
+        // On land, lower on the screen draws in front.
+        Place(-4f, 0.5f);
+        int higher = body.sortingOrder;
+        Place(-4f, -0.5f);
+        Assert.True(body.sortingOrder > higher);
     }
 
     [Fact]
@@ -385,7 +425,7 @@ public class LevelTests : IDisposable
         Place(4.2f, 0.5f);
         Engine.Run(5);
         Vector2 barrier = ScreenOf(6f, 0.8f);
-        Tap(barrier);
+        Click(barrier);
         Assert.True(Find("BarrierBlock").activeSelf);
         Assert.Equal(LevelManager.PlayerState.ON_LAND, Level.playerState);
         Tap(barrier);
@@ -476,6 +516,27 @@ public class LevelTests : IDisposable
         Place(ball.transform.position.x + 0.5f, 1.5f);
         Engine.Run(60);
         Assert.Equal(4, Player.GetComponent<PlayerCombat>().health);
+    }
+
+    [Fact]
+    public void ABallTouchedAgainWhileStoppedPatrolsAgain()
+    {
+        MovingSpikedBall ball = Get<MovingSpikedBall>("SpikedBall");
+        JumpIntoTheBall();
+        Assert.True(Airborne);
+        ball.OnPlayerEnter();
+        Engine.Run(60);
+        Assert.True(ball.patrolActive);
+    }
+
+    [Fact]
+    public void ABallWithOnePositionStaysWhereItIs()
+    {
+        Load(true, 0);
+        MovingSpikedBall ball = Get<MovingSpikedBall>("SpikedBall");
+        ball.positionToGo.RemoveAt(1);
+        Engine.Run(60);
+        Assert.Equal(new Vector3(2f, 1.5f), ball.transform.position);
     }
 
     [Fact]
