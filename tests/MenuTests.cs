@@ -1,4 +1,4 @@
-// The menu's jobs M1 to M13, each through the scripts as the example's menu scene joins them, then the
+// The menu's jobs, each through the scripts as the example's menu scene joins them, then the
 // rules they rest on. Every test starts from an empty save, sets what it needs, and loads the scene.
 using System;
 using System.IO;
@@ -113,7 +113,7 @@ public class MenuTests : IDisposable
     // ---------------------------------------------------------------- the jobs
 
     [Fact]
-    public void M1_FirstRunAsksTheAgeThenStartsTheTutorialPuzzle()
+    public void FirstRunAsksTheAgeThenStartsTheTutorialPuzzle()
     {
         Load();
         Assert.True(Active("AgeScreen"));
@@ -136,7 +136,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M2_TabsOpenTheirPanelsAndClosingHidesThem()
+    public void TabsOpenTheirPanelsAndClosingHidesThem()
     {
         Returning(0, "Level2");
         Click("ButtonToSail");
@@ -167,7 +167,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M3_GemsTabTapCodePaysOutAndOpensEveryLevel()
+    public void GemsTabTapCodePaysOutAndOpensEveryLevel()
     {
         Returning();
         Taps(TapCode);
@@ -179,7 +179,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M4_SettingsAgeLanguageSoundCreditsAndReset()
+    public void SettingsAgeLanguageSoundCreditsAndReset()
     {
         DataManager.Coins = 40;
         Returning(9);
@@ -225,7 +225,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M5_ReviewPromptShowsItselfAfterEnoughMathGames()
+    public void ReviewPromptShowsItselfAfterEnoughMathGames()
     {
         Returning();
         PuzzleDone("MathGameSums", 0);
@@ -252,7 +252,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M6_FullVersionPanelOpensAndCloses()
+    public void FullVersionPanelOpensAndCloses()
     {
         Returning();
         Click("ButtonConfig");
@@ -265,7 +265,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M7_LinksOpenEachGamesPageWithAnAnalyticsEvent()
+    public void LinksOpenEachGamesPageWithAnAnalyticsEvent()
     {
         Returning();
         Click("ButtonBraraFen");
@@ -278,7 +278,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M8_CollectibleOpensItsZoom()
+    public void CollectibleOpensItsZoom()
     {
         Returning();
         Click("ButtonAlbum");
@@ -299,7 +299,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M9_IslandIsBoughtThenTakesThePlayerToItsLevel()
+    public void IslandIsBoughtThenTakesThePlayerToItsLevel()
     {
         Returning(12);
         Click("ButtonToSail");
@@ -327,7 +327,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M10_BackFromALevelCountsCoinsFliesTheGemAndClearsFog()
+    public void BackFromALevelCountsCoinsFliesTheGemAndClearsFog()
     {
         DataManager.SetLevelPlayableStatus("Level1", true);
         Returning();
@@ -361,7 +361,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M11_BackFromTheTutorialPuzzleCountsSpyglassesAndStartsTheMenuTutorial()
+    public void BackFromTheTutorialPuzzleCountsSpyglassesAndStartsTheMenuTutorial()
     {
         Load();
         Click("AgeDigit6");
@@ -380,7 +380,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M12_ArrowsJumpAndEscapeDriveTheMenu()
+    public void ArrowsJumpAndEscapeDriveTheMenu()
     {
         Returning(5);
         Right();
@@ -408,7 +408,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M12_KeysDriveTheMenuTutorial()
+    public void KeysDriveTheMenuTutorial()
     {
         Returning();
         PuzzleDone("MathGameSums", 5, 200);
@@ -422,7 +422,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void M13_CurrencyHudAndGiveMoney()
+    public void CurrencyHudAndGiveMoney()
     {
         DataManager.Coins = 30;
         Returning(4);
