@@ -34,7 +34,7 @@ public class Barrier : InteractuableObject
             pressablePart.SetActive(false);
             // The open animation is passed as a callback, so it plays while the camera is at the
             // cinematic point.
-            LevelManager.Instance.moveCameraToAndBackAgain((Vector2)Camera.main.transform.position, (Vector2)CameraPointToCinematic.position, playOpenAnimation, 1);
+            LevelManager.Instance.moveCameraToAndBackAgain(Camera.main.transform.position, CameraPointToCinematic.position, playOpenAnimation, 1);
         }
     }
 

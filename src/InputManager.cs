@@ -57,7 +57,7 @@ public abstract class InputManager : MonoBehaviour {
     protected Vector2 _vectorUp = Vector2.up;
     
     protected int _dedoActual = -1;
-    protected Vector2 _infoPad = (Vector2)Vector3.zero;
+    protected Vector2 _infoPad = Vector2.zero;
     public Vector2 InfoPad{
       get { return _infoPad; }
     }

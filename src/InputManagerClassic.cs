@@ -154,6 +154,6 @@ public class  InputManagerClassic : InputManager {
 
     protected override void SoltarPad() {
         _estado = EstadosInput.REPOSO;
-        _infoPad = (Vector2)Vector3.zero;
+        _infoPad = Vector2.zero;
     }
 }

@@ -187,6 +187,6 @@ public class  InputManagerFloating : InputManager {
 
     protected override void SoltarPad() {
         _estado = EstadosInput.REPOSO;
-        _infoPad = (Vector2)Vector3.zero;
+        _infoPad = Vector2.zero;
     }
 }
